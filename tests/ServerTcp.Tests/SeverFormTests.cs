@@ -1,0 +1,160 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+namespace ServerTcp.Tests
+{
+    // 像用户一样操作显示出来的 SeverForm：按名字找控件、点击按钮、往框里写字
+    public class SeverFormTests : IDisposable
+    {
+        static int nextPort = 18080;
+        readonly int port = nextPort++;
+        readonly IPAddress address = Dns.GetHostAddresses(Dns.GetHostName())[0];     //与窗体解析的地址相同
+        readonly SeverForm form = new SeverForm();
+
+        public SeverFormTests()
+        {
+            form.Show();
+            Ctl<TextBox>("PortTextBox").Text = port.ToString();
+        }
+
+        public void Dispose()
+        {
+            Pump(300);
+            Message("StopListenButton");
+            form.Dispose();
+        }
+
+        T Ctl<T>(string name) where T : Control
+        {
+            return (T)form.Controls[name];
+        }
+
+        static void Pump(int ms)
+        {
+            for (DateTime end = DateTime.Now.AddMilliseconds(ms); DateTime.Now < end; Thread.Sleep(10))
+            {
+                Application.DoEvents();
+            }
+        }
+
+        // 点击按钮；其间弹出的窗体（消息框、字体或颜色对话框）交给 answer 处理
+        void Click(string button, Action<Form> answer)
+        {
+            using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    Form popup = Application.OpenForms.Cast<Form>().LastOrDefault(f => f != form);
+                    if (popup != null)
+                    {
+                        timer.Stop();
+                        answer(popup);
+                    }
+                };
+                timer.Start();
+                Ctl<Button>(button).PerformClick();
+            }
+        }
+
+        // 点击按钮，返回其间消息框的文字（没有消息框则为 null）并关闭它
+        string Message(string button)
+        {
+            string text = null;
+            Click(button, box =>
+            {
+                text = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
+                box.Close();
+            });
+            return text;
+        }
+
+        static Control[] All(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c))).ToArray();
+        }
+
+        static void Ok(Form dialog)
+        {
+            All(dialog).OfType<Button>().First(b => b.Text == "OK").PerformClick();
+        }
+
+        [Fact]
+        public void StartListening_AcceptsConnections_AndRefusesSecondStartOrBadPort()
+        {
+            TextBox portBox = Ctl<TextBox>("PortTextBox");
+            RichTextBox state = Ctl<RichTextBox>("HostStateRichTextBox");
+            portBox.Text = "abc";
+            Assert.EndsWith("1", Message("StartListenButton"));
+            Assert.DoesNotContain("主机开始监听", state.Text);
+
+            portBox.Text = port.ToString();
+            Assert.Null(Message("StartListenButton"));
+            Assert.Contains("主机开始监听...", state.Text);
+            using (var client = new TcpClient())
+            {
+                client.Connect(address, port);
+            }
+            Assert.Equal("监听已经开始，无需重新监听！", Message("StartListenButton"));
+        }
+
+        [Fact]
+        public void StopListening_RefusesConnections_AndNeedsAStart()
+        {
+            Assert.Equal("监听还未开始，无法停止！", Message("StopListenButton"));
+            Message("StartListenButton");
+            Assert.Null(Message("StopListenButton"));
+            Assert.Contains("停止监听。", Ctl<RichTextBox>("HostStateRichTextBox").Text);
+            Assert.Throws<SocketException>(() => new TcpClient().Connect(address, port));
+        }
+
+        [Fact]
+        public void FontAndColour_ApplyToTheSelectedText()
+        {
+            RichTextBox send = Ctl<RichTextBox>("SendRichTextBox");
+            send.Text = "hello";
+            send.SelectAll();
+            Click("font_btn", dialog =>
+            {
+                All(dialog).OfType<ListBox>().First(l => l.Items.Contains("Bold")).SelectedItem = "Bold";
+                Ok(dialog);
+            });
+            Click("color_btn", dialog =>
+            {
+                Control red = All(dialog).First(c => c.GetType().Name == "SmallColorControl"
+                    && ((Color)c.GetType().GetProperty("InternalColor").GetValue(c)).ToArgb() == Color.Red.ToArgb());
+                red.GetType().GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(red, new object[] { EventArgs.Empty });
+                Ok(dialog);
+            });
+            send.SelectAll();
+            Assert.True(send.SelectionFont.Bold);
+            Assert.Equal(Color.Red.ToArgb(), send.SelectionColor.ToArgb());
+        }
+
+        [Fact]
+        public void ClosingTheWindowWhileListening_EndsTheListeningThread()
+        {
+            SeverForm started = null;
+            var timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                timer.Stop();
+                started = Application.OpenForms.OfType<SeverForm>().Last();
+                started.Controls["PortTextBox"].Text = (port + 1000).ToString();
+                ((Button)started.Controls["StartListenButton"]).PerformClick();
+                started.Close();
+            };
+            timer.Start();
+            typeof(SeverForm).Assembly.EntryPoint.Invoke(null, null);      //程序的 Main
+            timer.Dispose();
+            var thread = (Thread)typeof(SeverForm).GetField("thread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(started);
+            Assert.True(thread.Join(2000), "the listening thread keeps the program running");
+        }
+    }
+}
