@@ -122,7 +122,10 @@ namespace ServerTcp
                 if (handler.Connected)
                 {
                     Control.CheckForIllegalCrossThreadCalls = false;
-                    this.HostStateRichTextBox.AppendText("与客户端建立连接\r\n");
+                    this.Invoke((MethodInvoker)delegate
+                    {
+                        this.HostStateRichTextBox.AppendText("与客户端建立连接\r\n");
+                    });
                     try
                     {
                         byte[] getBytes = new byte[BufferSize];
@@ -137,9 +140,12 @@ namespace ServerTcp
                             {
                                 break;                          //客户端已断开连接
                             }
-                            MemoryStream recStream = new MemoryStream(getBytes, false);
-                            CommunicateMessgeRichTextBox.LoadFile(recStream, RichTextBoxStreamType.RichText);
-                            this.CommunicateMessgeRichTextBox.AppendText("\r\n");
+                            MemoryStream recStream = new MemoryStream(getBytes, 0, recLenth, false);   //只用本次读到的recLenth个字节
+                            this.Invoke((MethodInvoker)delegate     //在窗体自己的线程上更新控件
+                            {
+                                CommunicateMessgeRichTextBox.LoadFile(recStream, RichTextBoxStreamType.RichText);
+                                this.CommunicateMessgeRichTextBox.AppendText("\r\n");
+                            });
                         }
                     }
                     catch (Exception err)

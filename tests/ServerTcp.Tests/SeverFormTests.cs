@@ -26,7 +26,7 @@ namespace ServerTcp.Tests
 
         public void Dispose()
         {
-            Pump(300);
+            Pump(() => false, 300);
             Message("StopListenButton");
             form.Dispose();
         }
@@ -36,12 +36,18 @@ namespace ServerTcp.Tests
             return (T)form.Controls[name];
         }
 
-        static void Pump(int ms)
+        // 像窗体自己的消息循环一样处理消息，直到 done 成立或超时
+        static bool Pump(Func<bool> done, int ms = 5000)
         {
-            for (DateTime end = DateTime.Now.AddMilliseconds(ms); DateTime.Now < end; Thread.Sleep(10))
+            for (DateTime end = DateTime.Now.AddMilliseconds(ms); !done(); Thread.Sleep(10))
             {
+                if (DateTime.Now > end)
+                {
+                    return false;
+                }
                 Application.DoEvents();
             }
+            return true;
         }
 
         // 点击按钮；其间弹出的窗体（消息框、字体或颜色对话框）交给 answer 处理
@@ -102,6 +108,35 @@ namespace ServerTcp.Tests
                 client.Connect(address, port);
             }
             Assert.Equal("监听已经开始，无需重新监听！", Message("StartListenButton"));
+        }
+
+        static void Send(TcpClient client, string text)
+        {
+            byte[] rtf = System.Text.Encoding.ASCII.GetBytes(@"{\rtf1\ansi\deff0{\fonttbl{\f0 Arial;}}\f0\fs20 " + text + @"\par}");
+            client.GetStream().Write(rtf, 0, rtf.Length);
+        }
+
+        [Fact]
+        public void Receiving_ShowsEachMessageOfEachClient_WithoutTheOneBefore()
+        {
+            Message("StartListenButton");
+            RichTextBox shown = Ctl<RichTextBox>("CommunicateMessgeRichTextBox");
+            using (var client = new TcpClient())
+            {
+                client.Connect(address, port);
+                Send(client, "hello from client one");
+                Assert.True(Pump(() => shown.Text.Contains("hello from client one")));
+                Send(client, "second");
+                Assert.True(Pump(() => shown.Text.Contains("second")));
+                Assert.DoesNotContain("one", shown.Text);
+            }
+            Assert.Contains("与客户端建立连接", Ctl<RichTextBox>("HostStateRichTextBox").Text);
+            using (var client = new TcpClient())
+            {
+                client.Connect(address, port);
+                Send(client, "client two");
+                Assert.True(Pump(() => shown.Text.Contains("client two")));
+            }
         }
 
         [Fact]
