@@ -194,7 +194,7 @@ namespace ServerTcp
             try
             {
                 string sInputText = RTF(SendRichTextBox);   //把字符流给sInputText(这里有控件控制的字符串格式)
-                if (sInputText.Equals(""))
+                if (SendRichTextBox.Text.Equals(""))     //空框的RTF仍有文件头，要看框里的文字
                 {
                     MessageBox.Show("发送消息不能为空!");
                     return;

@@ -91,6 +91,29 @@ namespace ServerTcp.Tests
             All(dialog).OfType<Button>().First(b => b.Text == "OK").PerformClick();
         }
 
+        static void Send(TcpClient client, string text)
+        {
+            byte[] rtf = System.Text.Encoding.ASCII.GetBytes(@"{\rtf1\ansi\deff0{\fonttbl{\f0 Arial;}}\f0\fs20 " + text + @"\par}");
+            client.GetStream().Write(rtf, 0, rtf.Length);
+        }
+
+        // 开始监听并连上一个客户端，等到主机状态显示连接
+        TcpClient Connect()
+        {
+            Message("StartListenButton");
+            var client = new TcpClient();
+            client.Connect(address, port);
+            client.ReceiveTimeout = 5000;
+            Assert.True(Pump(() => Ctl<RichTextBox>("HostStateRichTextBox").Text.Contains("与客户端建立连接")));
+            return client;
+        }
+
+        static string Receive(TcpClient client)
+        {
+            byte[] buffer = new byte[4096];
+            return System.Text.Encoding.ASCII.GetString(buffer, 0, client.GetStream().Read(buffer, 0, buffer.Length));
+        }
+
         [Fact]
         public void StartListening_AcceptsConnections_AndRefusesSecondStartOrBadPort()
         {
@@ -110,27 +133,46 @@ namespace ServerTcp.Tests
             Assert.Equal("监听已经开始，无需重新监听！", Message("StartListenButton"));
         }
 
-        static void Send(TcpClient client, string text)
+        [Fact]
+        public void Sending_GoesToTheClientAndShows_AndRefusesAnEmptyBoxOrNoClient()
         {
-            byte[] rtf = System.Text.Encoding.ASCII.GetBytes(@"{\rtf1\ansi\deff0{\fonttbl{\f0 Arial;}}\f0\fs20 " + text + @"\par}");
-            client.GetStream().Write(rtf, 0, rtf.Length);
+            RichTextBox send = Ctl<RichTextBox>("SendRichTextBox");
+            RichTextBox shown = Ctl<RichTextBox>("CommunicateMessgeRichTextBox");
+            send.Text = "nobody here";
+            Assert.EndsWith("4", Message("SendButton"));
+
+            using (TcpClient client = Connect())
+            {
+                foreach (string text in new[] { "hello client", "second message" })
+                {
+                    send.Text = text;
+                    Assert.Null(Message("SendButton"));
+                    string rtf = Receive(client);
+                    Assert.StartsWith(@"{\rtf1", rtf);
+                    Assert.Contains(text, rtf);
+                    Assert.Contains(text, shown.Text);
+                    Assert.Equal("", send.Text);
+                }
+                shown.Clear();
+                Assert.Equal("发送消息不能为空!", Message("SendButton"));
+                Pump(() => false, 300);
+                Assert.Equal(0, client.Available);
+                Assert.Equal("", shown.Text);
+            }
         }
 
         [Fact]
         public void Receiving_ShowsEachMessageOfEachClient_WithoutTheOneBefore()
         {
-            Message("StartListenButton");
             RichTextBox shown = Ctl<RichTextBox>("CommunicateMessgeRichTextBox");
-            using (var client = new TcpClient())
+            using (TcpClient client = Connect())
             {
-                client.Connect(address, port);
                 Send(client, "hello from client one");
                 Assert.True(Pump(() => shown.Text.Contains("hello from client one")));
                 Send(client, "second");
                 Assert.True(Pump(() => shown.Text.Contains("second")));
                 Assert.DoesNotContain("one", shown.Text);
             }
-            Assert.Contains("与客户端建立连接", Ctl<RichTextBox>("HostStateRichTextBox").Text);
             using (var client = new TcpClient())
             {
                 client.Connect(address, port);
@@ -150,7 +192,7 @@ namespace ServerTcp.Tests
         }
 
         [Fact]
-        public void FontAndColour_ApplyToTheSelectedText()
+        public void FontAndColour_OfTheSelectedText_RideInTheSentRtf()
         {
             RichTextBox send = Ctl<RichTextBox>("SendRichTextBox");
             send.Text = "hello";
@@ -167,9 +209,13 @@ namespace ServerTcp.Tests
                 red.GetType().GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(red, new object[] { EventArgs.Empty });
                 Ok(dialog);
             });
-            send.SelectAll();
-            Assert.True(send.SelectionFont.Bold);
-            Assert.Equal(Color.Red.ToArgb(), send.SelectionColor.ToArgb());
+            using (TcpClient client = Connect())
+            {
+                Message("SendButton");
+                string rtf = Receive(client);
+                Assert.Contains(@"\red255\green0\blue0", rtf);
+                Assert.Contains(@"\b hello", rtf);
+            }
         }
 
         [Fact]
