@@ -94,7 +94,8 @@ namespace ServerTcp
             {
                 try
                 {
-                    IPAddress localAddress = System.Net.Dns.GetHostAddresses(Dns.GetHostName())[0];
+                    IPAddress localAddress = Array.Find(System.Net.Dns.GetHostAddresses(Dns.GetHostName()), a => a.AddressFamily == AddressFamily.InterNetwork)
+                        ?? System.Net.Dns.GetHostAddresses(Dns.GetHostName())[0];   //先取IPv4地址，否则IPv4客户端连不上只监听IPv6地址的服务器
                     port = int.Parse(this.PortTextBox.Text.Trim());
                     Listener = new TcpListener(localAddress, port);     //创建监听者，指定服务器端的IP和端口
                     Listener.Start();
@@ -106,7 +107,8 @@ namespace ServerTcp
                 {
                     MessageBox.Show(err.Message + "1");                       //捕获异常
                 }
-                IPAddress localAddress2 = System.Net.Dns.GetHostAddresses(Dns.GetHostName())[0];
+                IPAddress localAddress2 = Array.Find(System.Net.Dns.GetHostAddresses(Dns.GetHostName()), a => a.AddressFamily == AddressFamily.InterNetwork)
+                    ?? System.Net.Dns.GetHostAddresses(Dns.GetHostName())[0];       //与监听的地址相同
                 CommunicateMessgeRichTextBox.AppendText(Dns.GetHostName() + "\n"
                     + string.Format("服务器IP：{0}\n", localAddress2));
             }
@@ -132,6 +134,9 @@ namespace ServerTcp
                         string judge = null;                    //用于判断请求是否为null，即是否为连接
                         int recLenth = 0;                       //接收到数据的长度
                         NetworkStream netStrem = new NetworkStream(handler);        //创建套接字的网络流
+                        MemoryStream recStream = new MemoryStream();    //一条RTF消息可能分几次收到，也可能与下一条一起收到，先攒在这里
+                        int depth = 0;                          //RTF大括号的层数，回到0时一条消息收完
+                        bool escaped = false;                   //上一个字节是反斜杠，这个字节不算大括号
                         while (true)
                         {
                             judge = handler.RemoteEndPoint.ToString() + "\r\n";     //用ip标识信息头,是说话信息的头部一般是ip
@@ -140,12 +145,37 @@ namespace ServerTcp
                             {
                                 break;                          //客户端已断开连接
                             }
-                            MemoryStream recStream = new MemoryStream(getBytes, 0, recLenth, false);   //只用本次读到的recLenth个字节
-                            this.Invoke((MethodInvoker)delegate     //在窗体自己的线程上更新控件
+                            for (int i = 0; i < recLenth; i++)  //只用本次读到的recLenth个字节
                             {
-                                CommunicateMessgeRichTextBox.LoadFile(recStream, RichTextBoxStreamType.RichText);
-                                this.CommunicateMessgeRichTextBox.AppendText("\r\n");
-                            });
+                                if (depth == 0 && getBytes[i] != '{')
+                                {
+                                    continue;                   //两条消息之间的字节不属于哪条消息
+                                }
+                                recStream.WriteByte(getBytes[i]);
+                                if (escaped)
+                                {
+                                    escaped = false;
+                                }
+                                else if (getBytes[i] == '\\')
+                                {
+                                    escaped = true;
+                                }
+                                else if (getBytes[i] == '{')
+                                {
+                                    depth++;
+                                }
+                                else if (getBytes[i] == '}' && --depth == 0)
+                                {
+                                    string rtf = System.Text.Encoding.Default.GetString(recStream.ToArray());
+                                    recStream = new MemoryStream();
+                                    this.Invoke((MethodInvoker)delegate     //在窗体自己的线程上更新控件
+                                    {
+                                        CommunicateMessgeRichTextBox.Select(CommunicateMessgeRichTextBox.TextLength, 0);   //接在已有的通话信息后面
+                                        CommunicateMessgeRichTextBox.SelectedRtf = rtf;
+                                        this.CommunicateMessgeRichTextBox.AppendText("\r\n");
+                                    });
+                                }
+                            }
                         }
                     }
                     catch (Exception err)
@@ -200,7 +230,9 @@ namespace ServerTcp
                     return;
                 }
                 //发送消息文本框的消息自动显示到自己的消息文本框
-                LoadFromRTF(CommunicateMessgeRichTextBox, sInputText);
+                CommunicateMessgeRichTextBox.Select(CommunicateMessgeRichTextBox.TextLength, 0);   //接在已有的通话信息后面
+                CommunicateMessgeRichTextBox.SelectedRtf = sInputText;
+                CommunicateMessgeRichTextBox.AppendText("\r\n");
 
                 NetworkStream netStrem = new NetworkStream(handler);
                 MemoryStream sendStream = new MemoryStream();       //内存流

@@ -15,7 +15,7 @@ namespace ServerTcp.Tests
     {
         static int nextPort = 18080;
         readonly int port = nextPort++;
-        readonly IPAddress address = Dns.GetHostAddresses(Dns.GetHostName())[0];     //与窗体解析的地址相同
+        readonly IPAddress address = Array.Find(Dns.GetHostAddresses(Dns.GetHostName()), a => a.AddressFamily == AddressFamily.InterNetwork);     //与窗体监听的地址相同
         readonly SeverForm form = new SeverForm();
 
         public SeverFormTests()
@@ -81,6 +81,12 @@ namespace ServerTcp.Tests
             return text;
         }
 
+        // 框里的各行，不计空行
+        static string Lines(RichTextBox box)
+        {
+            return string.Join("\n", box.Text.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries));
+        }
+
         static Control[] All(Control parent)
         {
             return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c))).ToArray();
@@ -91,10 +97,15 @@ namespace ServerTcp.Tests
             All(dialog).OfType<Button>().First(b => b.Text == "OK").PerformClick();
         }
 
-        static void Send(TcpClient client, string text)
+        static string Rtf(string text)
         {
-            byte[] rtf = System.Text.Encoding.ASCII.GetBytes(@"{\rtf1\ansi\deff0{\fonttbl{\f0 Arial;}}\f0\fs20 " + text + @"\par}");
-            client.GetStream().Write(rtf, 0, rtf.Length);
+            return @"{\rtf1\ansi\deff0{\fonttbl{\f0 Arial;}}\f0\fs20 " + text + @"\par}";
+        }
+
+        static void Send(TcpClient client, string rtf)
+        {
+            byte[] bytes = System.Text.Encoding.ASCII.GetBytes(rtf);
+            client.GetStream().Write(bytes, 0, bytes.Length);
         }
 
         // 开始监听并连上一个客户端，等到主机状态显示连接
@@ -153,6 +164,7 @@ namespace ServerTcp.Tests
                     Assert.Contains(text, shown.Text);
                     Assert.Equal("", send.Text);
                 }
+                Assert.EndsWith("hello client\nsecond message", Lines(shown));     //自己发的消息接在后面，不覆盖以前的
                 shown.Clear();
                 Assert.Equal("发送消息不能为空!", Message("SendButton"));
                 Pump(() => false, 300);
@@ -162,22 +174,27 @@ namespace ServerTcp.Tests
         }
 
         [Fact]
-        public void Receiving_ShowsEachMessageOfEachClient_WithoutTheOneBefore()
+        public void Receiving_ShowsEachMessageOfEachClient_AfterTheOnesBefore()
         {
             RichTextBox shown = Ctl<RichTextBox>("CommunicateMessgeRichTextBox");
+            string longText = "long " + new string('x', 1500) + " end";      //比1024字节的缓冲区长
             using (TcpClient client = Connect())
             {
-                Send(client, "hello from client one");
+                Send(client, Rtf("hello from client one"));
                 Assert.True(Pump(() => shown.Text.Contains("hello from client one")));
-                Send(client, "second");
-                Assert.True(Pump(() => shown.Text.Contains("second")));
-                Assert.DoesNotContain("one", shown.Text);
+                Send(client, Rtf("second"));
+                Assert.True(Pump(() => Lines(shown).EndsWith("hello from client one\nsecond")), shown.Text);
+                string rtf = Rtf(longText);
+                Send(client, rtf.Substring(0, 28));                           //一条消息分两次到达，断在控制字中间
+                Pump(() => false, 300);
+                Send(client, rtf.Substring(28) + Rtf("third") + "\r\n");      //后半条与下一条一起到达
+                Assert.True(Pump(() => Lines(shown).EndsWith("second\n" + longText + "\nthird")), shown.Text);
             }
             using (var client = new TcpClient())
             {
                 client.Connect(address, port);
-                Send(client, "client two");
-                Assert.True(Pump(() => shown.Text.Contains("client two")));
+                Send(client, Rtf("client two"));
+                Assert.True(Pump(() => Lines(shown).EndsWith("third\nclient two")), shown.Text);
             }
         }
 
