@@ -80,6 +80,13 @@ namespace ServerTcp
             }
         }
 
+        //本机名的第一个IPv4地址，没有则取第一个地址；只监听IPv6地址时IPv4客户端连不上
+        private static IPAddress LocalAddress()
+        {
+            IPAddress[] addresses = System.Net.Dns.GetHostAddresses(Dns.GetHostName());
+            return Array.Find(addresses, a => a.AddressFamily == AddressFamily.InterNetwork) ?? addresses[0];
+        }
+
         #region tcp
         //开始监听按钮
         private void StartListenButton_Click(object sender, EventArgs e)
@@ -94,8 +101,7 @@ namespace ServerTcp
             {
                 try
                 {
-                    IPAddress localAddress = Array.Find(System.Net.Dns.GetHostAddresses(Dns.GetHostName()), a => a.AddressFamily == AddressFamily.InterNetwork)
-                        ?? System.Net.Dns.GetHostAddresses(Dns.GetHostName())[0];   //先取IPv4地址，否则IPv4客户端连不上只监听IPv6地址的服务器
+                    IPAddress localAddress = LocalAddress();
                     port = int.Parse(this.PortTextBox.Text.Trim());
                     Listener = new TcpListener(localAddress, port);     //创建监听者，指定服务器端的IP和端口
                     Listener.Start();
@@ -107,8 +113,7 @@ namespace ServerTcp
                 {
                     MessageBox.Show(err.Message + "1");                       //捕获异常
                 }
-                IPAddress localAddress2 = Array.Find(System.Net.Dns.GetHostAddresses(Dns.GetHostName()), a => a.AddressFamily == AddressFamily.InterNetwork)
-                    ?? System.Net.Dns.GetHostAddresses(Dns.GetHostName())[0];       //与监听的地址相同
+                IPAddress localAddress2 = LocalAddress();        //与监听的地址相同
                 CommunicateMessgeRichTextBox.AppendText(Dns.GetHostName() + "\n"
                     + string.Format("服务器IP：{0}\n", localAddress2));
             }
